@@ -89,7 +89,10 @@ public class PlayerMove : MonoBehaviour
                             Debug.Log(anchor);
                             }
                         }
-                        
+                        if(!coolDown)
+                        {
+                            StartCoroutine(unCoup(startTimeBtwAttack));
+                        }
                     }
                         timeBtwAttack=startTimeBtwAttack;
                     }else{
@@ -156,6 +159,7 @@ public class PlayerMove : MonoBehaviour
         if(!invulnerable)
             {
                 Vie-=damage;
+                invulnerable=true;
                 Debug.Log(Vie);  
             } 
     }

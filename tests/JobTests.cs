@@ -25,6 +25,16 @@ public class JobTests
     // The mouse at world (x, y): 100 pixels a unit, pixel (800, 500) is the origin.
     static void MouseAt(float x, float y) => Input.mousePosition = new Vector3(800 + 100 * x, 500 + 100 * y, 0);
 
+    // The player goes to each world x on the middle line in turn, half a second each.
+    static void Visit(params float[] xs)
+    {
+        foreach (var x in xs)
+        {
+            MouseAt(x, 0);
+            Arena.Wait(0.5f);
+        }
+    }
+
     static void InsideCorners(GameObject ball)
     {
         Assert.InRange(ball.transform.position.x, -7, 7);
@@ -89,8 +99,7 @@ public class JobTests
     public void Mine_PlayerTouchMakesAStillMineAndCostsNoLife()
     {
         var ball = BallAt(2, 0);
-        MouseAt(2, 0);
-        Arena.Wait(0.5f);
+        Visit(2);
         Assert.True(ball.GetComponent<Ball>().mine);
         Assert.Equal("Mine", ball.tag);
         Assert.Equal("mine", ball.GetComponent<SpriteRenderer>().sprite.name);
@@ -104,11 +113,7 @@ public class JobTests
         var ennemy = typeof(Spawner).GetField("ennemy", BindingFlags.NonPublic | BindingFlags.Static);
         var ball = BallAt(2, 0);
         int count = (int)ennemy.GetValue(null);
-        foreach (var x in new[] { 2, 0, 2 })
-        {
-            MouseAt(x, 0);
-            Arena.Wait(0.5f);
-        }
+        Visit(2, 0, 2);
         Assert.DoesNotContain(ball, PlayerLoop.objects);
         Assert.Equal(2, PlayerMove.Vie);
         Assert.Equal(count - 1, ennemy.GetValue(null));
@@ -167,5 +172,38 @@ public class JobTests
         PlayerMove.Vie = 1;
         Arena.Wait(0.02f);
         Assert.Equal("Vie: 1", GameObject.Find("HUD").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void BatSwing_PushesABallEnteringTheBatOnlyWhileArmed()
+    {
+        BallAt(1, 0);
+        var ball = BallAt(-2, 0);
+        Input.SetKey("space", true);
+        Arena.Wait(0.02f);
+        MouseAt(0, -2);
+        Input.SetKey("mouse0", true);
+        Arena.Wait(0.02f);
+        ball.transform.position = new Vector3(-0.7f, 0, 0);
+        Arena.Wait(0.02f);
+        Assert.Equal(-10, ball.GetComponent<Rigidbody2D>().velocity.y, 3);
+        Input.SetKey("mouse0", false);
+        Arena.Wait(0.4f);
+        ball.transform.position = new Vector3(-0.7f, 0, 0);
+        ball.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        Arena.Wait(0.02f);
+        Assert.Equal(0, ball.GetComponent<Rigidbody2D>().velocity.magnitude);
+    }
+
+    [Fact]
+    public void Invulnerability_ASecondMineWithinTwoSecondsCostsNoLife()
+    {
+        BallAt(2, 0);
+        BallAt(-2, 0);
+        Visit(2, -2, 2, -2);
+        Assert.Empty(Balls);
+        Assert.Equal(2, PlayerMove.Vie);
+        Arena.Wait(2);
+        Assert.False(PlayerMove.invulnerable);
     }
 }
