@@ -203,7 +203,7 @@ public class Camera : Component
     }
 }
 
-public enum CursorLockMode { None, Confined }
+public enum CursorLockMode { Confined }
 
 public static class Cursor { public static CursorLockMode lockState; }
 
@@ -290,9 +290,9 @@ public enum ForceMode2D { Impulse }
 public class Rigidbody2D : Component
 {
     public Vector2 velocity;
-    public float mass = 1;
     public bool isKinematic;
-    public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force * (1 / mass);
+    // Every body has mass 1, so an impulse adds itself to the velocity.
+    public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force;
 }
 
 public class Collider2D : Component { public bool isTrigger; }
