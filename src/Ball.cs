@@ -55,6 +55,8 @@ public class Ball : MonoBehaviour
         if(mine){
             rb.velocity = Vector2.zero;
         }
+        // The stored direction follows the ball's own velocity, so a wall bounce mirrors its real heading.
+        direction = rb.velocity;
     }
     private void OnCollisionEnter2D(Collision2D collision)
     {
@@ -87,9 +89,9 @@ public class Ball : MonoBehaviour
             }
             angleIMP= Mathf.Acos(cosAngle)*180/3.1415927f;
             // Mirrors the stored direction across the wall normal, e.g. (3,4) off Mur0 with normal
-            // (0,-1) becomes (3,-4); the impulse is added on top of the physics bounce.
+            // (0,-1) becomes (3,-4); it replaces whatever velocity the physics bounce left.
             direction -= 2 * Vector2.Dot(direction, normal) * normal;
-            rb.AddForce(direction, ForceMode2D.Impulse);
+            rb.velocity = direction;
             }
             // A player touch turns a live ball into a mine; it does not cost a life on this
             // contact.

@@ -74,9 +74,7 @@ public class PlayerMove : MonoBehaviour
                     if(Input.GetMouseButton(0))
                     {
                         Debug.Log("2nd boucle");
-                        // The overlap is centred on the player, while the gizmo is drawn at
-                        // attackPos.
-                        ennemiesToDamage=Physics2D.OverlapCircleAll(gameObject.transform.position, attackRange, whatIsEnnemies);
+                        ennemiesToDamage=Physics2D.OverlapCircleAll(attackPos.position, attackRange, whatIsEnnemies);
                         for(int i=0; i<ennemiesToDamage.Length;i++)
                         {
                             Debug.Log("3eme boucle");

@@ -93,6 +93,12 @@ public class JobTests
         Arena.Wait(0.04f);
         Assert.True(ball.GetComponent<Rigidbody2D>().velocity.y < 0);
         Assert.True(ball.transform.position.y < 5);
+        // Set going by something else, as by another ball, it comes back mirrored at the same speed.
+        var rb = ball.GetComponent<Rigidbody2D>();
+        rb.velocity = new Vector2(30, 40);
+        Arena.Wait(0.1f);
+        Assert.Equal(30, rb.velocity.x, 3);
+        Assert.Equal(-40, rb.velocity.y, 3);
     }
 
     [Fact]
