@@ -87,7 +87,7 @@ public class Ball : MonoBehaviour
               MurActuel=3;
               normal = new Vector2(1.0f,0).normalized;
             }
-            angleIMP= Mathf.Acos(cosAngle)*180/3.1415927f;
+            angleIMP= Mathf.Acos(cosAngle)*Mathf.Rad2Deg;
             // Mirrors the stored direction across the wall normal, e.g. (3,4) off Mur0 with normal
             // (0,-1) becomes (3,-4); it replaces whatever velocity the physics bounce left.
             direction -= 2 * Vector2.Dot(direction, normal) * normal;

@@ -142,7 +142,7 @@ public class PlayerMove : MonoBehaviour
         coolDown=true;
         ScriptDeCoup.Active(true,newForce);
         yield return new WaitForSecondsRealtime(timeCoup);
-        ScriptDeCoup.Active(false,new Vector2(0,0));
+        ScriptDeCoup.Active(false,Vector2.zero);
         StartCoroutine(corCooldown(cooldownTime));
     }
     IEnumerator corCooldown (float timetoWait)
