@@ -63,7 +63,7 @@ public class Ball : MonoBehaviour
         if (!mine)
         {
             // Walls are matched by object name, so renaming Mur0..Mur3 in the scene silently stops
-            // the extra bounce.
+            // the reflection below.
             if(collision.gameObject.name=="Mur0" || collision.gameObject.name=="Mur1" || collision.gameObject.name=="Mur2" || collision.gameObject.name=="Mur3")
             {
             if(collision.gameObject.name=="Mur0")
